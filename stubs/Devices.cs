@@ -58,7 +58,7 @@ namespace SI.ControllerNetworkLayer
 
         public void ComplateConnectAllControllerEventHandler(List<string> equipments, string deviceName)
         {
-            NormalSingleton<EquipmentManagerService>.Instance.ControllerReceiverCardMars.AddRange(equipments.FindAll(name => name == deviceName));
+            NormalSingleton<EquipmentManagerService>.Instance.ControllerReceiverCardMars.AddRange(equipments.FindAll(name => deviceName == "" || name == deviceName));
         }
     }
 

@@ -47,14 +47,14 @@ namespace Discovery
         }
 
         [Fact]
-        public void DoScanLCTRefreshesMarsAndFinishesOnError()
+        public void DoScanLCTRefreshesNamedOrAllMarsDevices()
         {
             this._found.ControllerReceiverCardMars.Add("a");
             this.RunUntil(() => this._discovery.DoScanLCT("b"), ScanMarsFinshed);
             Assert.Equal(new[] { "b" }, this._found.ControllerReceiverCardMars);
 
             this.RunUntil(() => this._discovery.DoScanLCT(), ScanMarsFinshed);
-            Assert.Empty(this._found.ControllerReceiverCardMars);
+            Assert.Equal(new[] { "a", "b" }, this._found.ControllerReceiverCardMars);
         }
 
         [Fact]

@@ -193,7 +193,7 @@ namespace Discovery
             {
                 //清除搜到的Mars设备
                 NormalSingleton<EquipmentManagerService>.Instance.ClearControllerReceiverCardMars();
-                NormalSingleton<XxControllerInfoService>.Instance.ComplateConnectAllControllerEventHandler(LCTMarsServerProxy.Instance.Equipments, deviceName.ToString());
+                NormalSingleton<XxControllerInfoService>.Instance.ComplateConnectAllControllerEventHandler(LCTMarsServerProxy.Instance.Equipments, Convert.ToString(deviceName));
             }
             catch (Exception)
             {
