@@ -69,7 +69,7 @@ namespace Discovery
     }
 
     /// <summary>
-    /// Uservr服务器
+    /// UServer服务器
     /// </summary>
     public class DiscoveryUServer : AbstractService<DiscoveryUServer>
     {
@@ -108,7 +108,7 @@ namespace Discovery
         private Thread _deviceInfoThread = null;
         public void DoScan(object ip)//param为传入的参数对象
         {
-            //获取所有的Uservr设备
+            //获取所有的UServer设备
             NormalSingleton<XxControllerInfoService>.Instance.ComplateConnectAllUServerController(
                            NormalSingleton<UServerService>.Instance.GetControllerList(), Convert.ToString(ip));
             //发送扫描结束
